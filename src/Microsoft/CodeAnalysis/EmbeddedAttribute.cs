@@ -1,0 +1,9 @@
+namespace Microsoft.CodeAnalysis
+{
+    /// <summary>
+    /// The compiler recognises this marker by full name; keep its namespace unchanged.
+    /// </summary>
+    internal sealed class EmbeddedAttribute : System.Attribute
+    {
+    }
+}
