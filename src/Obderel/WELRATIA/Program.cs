@@ -78,16 +78,6 @@ internal static class Program
                 // have the application-level manifest applied
                 Cef.EnableHighDPISupport();
 
-                //程序的主窗体
-                var mf = new MainForm();
-
-                //CefSharp使用
-
-                IBrowserProcessHandler browserProcessHandler = new WinFormsBrowserProcessHandler(mf.Components);
-
-                //初始化，参数：CefSettings、IBrowserProcessHandler
-                WELRATIA.Init(WebView.EnvironmentOptions.CefSettings, browserProcessHandler);
-
                 Splasher.Status = "正在读取配置文件";
                 Splasher.Value = 10;
 
@@ -102,6 +92,17 @@ internal static class Program
                     MessageBox.Show(@"配置文件读取失败,错误原因：" + e.Message, @"提示信息");
                     Application.Exit();
                 }
+
+                //程序的主窗体
+                // Created after the settings are read: its constructor checks ShowDevTools.
+                var mf = new MainForm();
+
+                //CefSharp使用
+
+                IBrowserProcessHandler browserProcessHandler = new WinFormsBrowserProcessHandler(mf.Components);
+
+                //初始化，参数：CefSettings、IBrowserProcessHandler
+                WELRATIA.Init(WebView.EnvironmentOptions.CefSettings, browserProcessHandler);
 
                 Splasher.Status = "正在连接服务器";
                 Splasher.Value = 15;

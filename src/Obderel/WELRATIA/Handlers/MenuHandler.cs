@@ -1,9 +1,10 @@
 using CefSharp;
+using Obderel.Utils;
 
 namespace Obderel.WELRATIA.Handlers
 {
     /// <summary>
-    /// Handles only the two DevTools command ids; OnBeforeContextMenu adds nothing and
+    /// Handles only the two DevTools command ids, which OnBeforeContextMenu adds in developer mode;
     /// RunContextMenu returns false.
     /// </summary>
     internal class MenuHandler : IContextMenuHandler
@@ -22,7 +23,11 @@ namespace Obderel.WELRATIA.Handlers
 
         void IContextMenuHandler.OnBeforeContextMenu(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IContextMenuParams parameters, IMenuModel model)
         {
-
+            if (Configuration.ShowDevTools == "1")
+            {
+                model.AddItem((CefMenuCommand)ShowDevTools, "Show DevTools");
+                model.AddItem((CefMenuCommand)CloseDevTools, "Close DevTools");
+            }
         }
 
         bool IContextMenuHandler.OnContextMenuCommand(IWebBrowser chromiumWebBrowser, IBrowser browser, IFrame frame, IContextMenuParams parameters, CefMenuCommand commandId, CefEventFlags eventFlags)

@@ -1,0 +1,9 @@
+namespace Obderel.WELRATIA.Controls
+{
+    /// <summary>
+    /// 浏览器页签容器
+    /// </summary>
+    public class UTabControl : TabControl
+    {
+    }
+}
