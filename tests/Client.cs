@@ -149,10 +149,10 @@ namespace Obderel.WELRATIA.Tests
         public static void Click(Control control) => Ui(() => Call(control, "OnClick", EventArgs.Empty));
 
         /// <summary>Opens the client's main window on a page of the site, as Program does after reading the settings.</summary>
-        public static MainForm Open(string page = "", string showDevTools = "0")
+        public static MainForm Open(string page = "", string showDevTools = "0", string site = Site)
         {
             UConfiguration.GetConfiguration();
-            Configuration.Host = Site + page;
+            Configuration.Host = site + page;
             Configuration.ShowDevTools = showDevTools;
             return Ui(() =>
             {
