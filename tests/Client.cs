@@ -187,6 +187,22 @@ namespace Obderel.WELRATIA.Tests
     }
 
     /// <summary>
+    /// A test that may open the client's main window, which it closes at the end.
+    /// </summary>
+    public abstract class ClientTest : IDisposable
+    {
+        protected MainForm form;
+
+        public void Dispose()
+        {
+            if (form != null)
+            {
+                Client.Close(form);
+            }
+        }
+    }
+
+    /// <summary>
     /// A splash form that records what Splasher hands it.
     /// </summary>
     public class TestSplash : Form, ISplashForm

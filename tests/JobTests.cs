@@ -19,18 +19,8 @@ namespace Obderel.WELRATIA.Tests
     /// <summary>
     /// One test for each job of the client (shared/JOBS.md), in its order.
     /// </summary>
-    public class JobTests : IDisposable
+    public class JobTests : ClientTest
     {
-        private MainForm form;
-
-        public void Dispose()
-        {
-            if (form != null)
-            {
-                Close(form);
-            }
-        }
-
         [Fact]
         public void TheClientStartsAndOpensItsHomePage()
         {

@@ -16,18 +16,8 @@ namespace Obderel.WELRATIA.Tests
     /// <summary>
     /// The rules, branches and error paths that the jobs rest on.
     /// </summary>
-    public class RuleTests : IDisposable
+    public class RuleTests : ClientTest
     {
-        private MainForm form;
-
-        public void Dispose()
-        {
-            if (form != null)
-            {
-                Close(form);
-            }
-        }
-
         [Fact]
         public void ALoadErrorOnAnExamTabShowsTheExitButton()
         {

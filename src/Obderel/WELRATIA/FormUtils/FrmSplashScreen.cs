@@ -21,7 +21,6 @@ namespace Obderel.WELRATIA.FormUtils
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterScreen;
             Size = new Size(420, 160);
-            TopMost = true;
             Controls.Add(statusLabel);
             Controls.Add(progressBar);
         }

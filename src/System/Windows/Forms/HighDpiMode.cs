@@ -4,7 +4,7 @@ namespace System.Windows.Forms
     /// .NET Framework has no Application.SetHighDpiMode; there the process is made DPI aware by
     /// SetProcessDPIAware, which Program calls next.
     /// </summary>
-    public enum HighDpiMode
+    internal enum HighDpiMode
     {
         SystemAware = 1
     }
