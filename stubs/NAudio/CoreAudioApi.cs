@@ -33,14 +33,6 @@ namespace NAudio.CoreAudioApi
 
     public struct PropertyKey
     {
-        public System.Guid formatId;
-        public int propertyId;
-
-        public PropertyKey(System.Guid formatId, int propertyId)
-        {
-            this.formatId = formatId;
-            this.propertyId = propertyId;
-        }
     }
 
     public class AudioEndpointVolume

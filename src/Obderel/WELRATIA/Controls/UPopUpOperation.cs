@@ -19,7 +19,6 @@ namespace Obderel.WELRATIA.Controls
 
         public UPopUpOperation()
         {
-            slider.SetNoFocuseButton();
             pop.Items.Add(new ToolStripControlHost(slider) { Margin = Padding.Empty, Padding = Padding.Empty });
             slider.Scroll += (s, e) => ValueChanged?.Invoke(this, slider.Value);
             pop.Opened += (s, e) => PopVisableChange?.Invoke(this, true);
