@@ -210,9 +210,10 @@ namespace Obderel.WELRATIA.Tests
         public void APageThatClosesItselfClosesItsTabAndTheLastOneEndsTheClient()
         {
             Pages["/closes"] = "<script>window.close()</script>";
-            Pages["/opens-closing"] = "<script>window.open('closes')</script>";
-            form = Open("opens-closing");
+            Pages["/exam/opens-closing"] = "<script>window.open('/closes')</script>";
+            form = Open("exam/opens-closing");
             Until(() => Served("/closes") > 0 && Tabs(form).TabPages.Count == 1);
+            Assert.False(Ui(() => Get<UExit>(form, "uExit1").Visible));
             Loaded(form);
             var exits = Exits;
             Tab(form).Browser.GetMainFrame().ExecuteJavaScriptAsync("window.close()");

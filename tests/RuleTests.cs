@@ -26,16 +26,6 @@ namespace Obderel.WELRATIA.Tests
         }
 
         [Fact]
-        public void WhenATabClosesTheExitButtonFollowsTheRemainingExamTab()
-        {
-            Pages["/closes"] = "<script>window.close()</script>";
-            Pages["/exam/opens-closing"] = "<script>window.open('/closes')</script>";
-            form = Open("exam/opens-closing");
-            Until(() => Served("/closes") > 0 && Tabs(form).TabPages.Count == 1);
-            Assert.False(Ui(() => Get<UExit>(form, "uExit1").Visible));
-        }
-
-        [Fact]
         public void RemoveTabFindsTheTabOfEachLayoutAndTheLastTabEndsTheClient()
         {
             Pages["/popup"] = "<title>Pop-up</title>";

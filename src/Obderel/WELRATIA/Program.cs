@@ -139,7 +139,7 @@ internal static class Program
     /// Resumes winlogon so the Windows logon process runs again when the client fails or closes on
     /// an error.
     /// </summary>
-    private static void ResumeWinLogon()
+    internal static void ResumeWinLogon()
     {
         var localProcesses = Process.GetProcessesByName("winlogon");
         if (localProcesses.Length != 0)

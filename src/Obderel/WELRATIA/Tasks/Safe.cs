@@ -46,11 +46,7 @@ namespace Obderel.WELRATIA.Tasks
         {
             cancellation?.Cancel();
             cancellation = null;
-            var localProcesses = Process.GetProcessesByName("winlogon");
-            if (localProcesses.Length != 0)
-            {
-                Program.ZwResumeProcess(localProcesses[0].Handle);
-            }
+            Program.ResumeWinLogon();
         }
     }
 }
