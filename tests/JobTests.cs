@@ -95,7 +95,8 @@ namespace Obderel.WELRATIA.Tests
             form = Open();
             var voice = Get<UVoice>(form, "uVoice2");
             var icon = Get<UPopUpOperation>(voice, "icon");
-            var device = new MMDeviceEnumerator().EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active).Single();
+            // A second output device, listed after the first, is the default one.
+            var device = MMDeviceEnumerator.Plug(DataFlow.Render);
             Click(icon);
             Until(() => Get<ToolStripDropDown>(icon, "pop").Visible);
             Ui(() =>
@@ -110,6 +111,7 @@ namespace Obderel.WELRATIA.Tests
             Get<NotificationClientImplementation>(voice, "client").OnPropertyValueChanged("render", default);
             Assert.Same(Resource.Volume_66, icon.Svg);
             Assert.Equal(50, Ui(() => icon.Value));
+            MMDeviceEnumerator.Unplug(device);
         }
 
         [Fact]
@@ -117,7 +119,7 @@ namespace Obderel.WELRATIA.Tests
         {
             form = Open();
             var icon = Get<UPopUpOperation>(Get<UMicrophone>(form, "uMicrophone1"), "icon");
-            var device = new MMDeviceEnumerator().EnumerateAudioEndPoints(DataFlow.Capture, DeviceState.Active).Single();
+            var device = MMDeviceEnumerator.Plug(DataFlow.Capture);
             Click(icon);
             var slider = Get<TrackBar>(icon, "slider");
             Ui(() =>
@@ -135,6 +137,7 @@ namespace Obderel.WELRATIA.Tests
             });
             Assert.Equal(0.8f, device.AudioEndpointVolume.MasterVolumeLevelScalar, 3);
             Assert.Same(Resource.Microphone, icon.Svg);
+            MMDeviceEnumerator.Unplug(device);
         }
 
         [Fact]

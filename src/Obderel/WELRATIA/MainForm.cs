@@ -45,13 +45,13 @@ namespace Obderel.WELRATIA
             public int dwExtraInfo;
         }
         /// <summary>
-        /// Divides DPI by 100. At 96 DPI this gives 0.96, so the toolbar height of 40 becomes 38.
-        /// At 144 DPI it gives 1.44, so 40 becomes 58.
+        /// Divides DPI by 96. At 96 DPI this gives 1, so the toolbar height of 40 stays 40.
+        /// At 144 DPI it gives 1.5, so 40 becomes 60.
         /// </summary>
         public float GetWinScaling()
         {
-            Graphics g = this.CreateGraphics();
-            return g.DpiX / 100;
+            using Graphics g = this.CreateGraphics();
+            return g.DpiX / 96;
         }
         bool isFirstShow = true;
         public MainForm()
@@ -334,6 +334,7 @@ namespace Obderel.WELRATIA
                     this.WindowState = FormWindowState.Maximized;
                     MainContainer.SplitterDistance = Convert.ToInt32(40 * GetWinScaling());
                     uRefresh1.Stop();
+                    isFirstShow = false;
                 }
             }
         }
@@ -376,10 +377,9 @@ namespace Obderel.WELRATIA
                     }
                     else
                     {
-                        // The spinner and exit button state come from the tab selected right after
-                        // removal, before the last tab is selected.
-                        var oldBrowser = ((BrowserTabPage)this.browserTabControl.SelectedTab.Controls[0]).Browser;
+                        // The last tab is selected, and the spinner and exit button follow it.
                         this.browserTabControl.SelectedTab = this.browserTabControl.TabPages[browserTabControl.TabPages.Count - 1];
+                        var oldBrowser = ((BrowserTabPage)this.browserTabControl.SelectedTab.Controls[0]).Browser;
                         if (oldBrowser == null) { return; }
                         if (oldBrowser.IsLoading)
                         {

@@ -91,6 +91,8 @@ internal static class Program
                 {
                     MessageBox.Show(@"配置文件读取失败,错误原因：" + e.Message, @"提示信息");
                     Application.Exit();
+                    // No message loop runs yet, so Exit alone would not stop the start.
+                    return;
                 }
 
                 //程序的主窗体

@@ -11,7 +11,7 @@ using Obderel.WELRATIA.Handlers;
 namespace Obderel.WELRATIA.Controls
 {
     /// <summary>
-    /// Microphone indicator that shows the first active capture device as muted or live, with a
+    /// Microphone indicator that shows the default capture device as muted or live, with a
     /// highlighted icon on hover or while the pop-up is open.
     /// </summary>
     public class UMicrophone : UserControl
@@ -86,12 +86,10 @@ namespace Obderel.WELRATIA.Controls
 
         private void Icon_ValueChanged(object sender, int e)
         {
-            // The target is the first active capture endpoint, not necessarily the system default
-            // device.
-            var devices = enumerator.EnumerateAudioEndPoints(DataFlow.Capture, DeviceState.Active).ToList();
-            if (devices.Any())
+            // The target is the system's default capture endpoint.
+            if (enumerator.HasDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia))
             {
-                MMDevice defaultDevice = devices.FirstOrDefault();
+                using MMDevice defaultDevice = enumerator.GetDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia);
                 if (defaultDevice != null)
                 {
                     // A value of 0–100 becomes a 0–1 scalar, so 45 becomes 0.45.
@@ -104,20 +102,20 @@ namespace Obderel.WELRATIA.Controls
         private void UMicrophone_Disposed(object sender, EventArgs e)
         {
             enumerator.UnregisterEndpointNotificationCallback(client);
+            enumerator.Dispose();
         }
 
         void SetMicroPhoneIcon(bool isMouseHover = false)
         {
-            var devices = enumerator.EnumerateAudioEndPoints(DataFlow.Capture, DeviceState.Active).ToList();
-            if (devices.Any())
+            if (enumerator.HasDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia))
             {
-                MMDevice defaultDevice = devices.FirstOrDefault();
+                using MMDevice defaultDevice = enumerator.GetDefaultAudioEndpoint(DataFlow.Capture, Role.Multimedia);
                 if (defaultDevice != null)
                 {
                     // The result is truncated, so 0.456 becomes 45. Anything below 0.01 gives 0
-                    // and shows as muted.
+                    // and shows as muted, as does a device that the system has muted.
                     var value = (int)(defaultDevice.AudioEndpointVolume.MasterVolumeLevelScalar * 100);
-                    if (value >0)
+                    if (value >0 && !defaultDevice.AudioEndpointVolume.Mute)
                     {
                         if (icon != null)
                         {
@@ -130,7 +128,7 @@ namespace Obderel.WELRATIA.Controls
                     }
                 }
             }
-            // Reached when there is no active device or the volume rounds to 0.
+            // Reached when there is no default device, the volume rounds to 0 or the device is muted.
             if (icon != null)
             {
                 icon.Svg = isMouseHover ? Resource.MicrophonD_H : Resource.Microphone_D;
@@ -140,7 +138,8 @@ namespace Obderel.WELRATIA.Controls
         private void Client_DeviceStateChanged(object sender, NotificationClientImplementation.DeviceStateChangedArgs e)
         {
             // Notifications arrive off the UI thread. Invoke blocks the callback until the icon is
-            // updated.
+            // updated; with no window yet or any more there is none to update.
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetMicroPhoneIcon();
@@ -149,6 +148,7 @@ namespace Obderel.WELRATIA.Controls
 
         private void Client_DeviceRemoved(object sender, string e)
         {
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetMicroPhoneIcon();
@@ -157,6 +157,7 @@ namespace Obderel.WELRATIA.Controls
 
         private void Client_PropertyValueChanged(object sender, NotificationClientImplementation.PropertyValueChangedArgs e)
         {
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetMicroPhoneIcon();
@@ -165,6 +166,7 @@ namespace Obderel.WELRATIA.Controls
 
         private void Client_DeviceAdded(object sender, string e)
         {
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetMicroPhoneIcon();
@@ -173,6 +175,7 @@ namespace Obderel.WELRATIA.Controls
 
         private void Client_DefaultDeviceChanged(object sender, NotificationClientImplementation.DefaultDeviceChangeArgs e)
         {
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetMicroPhoneIcon();

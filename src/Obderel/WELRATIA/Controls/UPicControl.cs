@@ -129,17 +129,20 @@ namespace Obderel.WELRATIA.Controls
             sdoc.Width = Width <= 0 ? 28 : Width;
             sdoc.Height = Height <= 0 ? 28 : Height;
 
-            Bitmap sbmp = sdoc.Draw();
+            using Bitmap sbmp = sdoc.Draw();
 
             // The rendered bitmap is round-tripped through PNG bytes to produce the Image that is
-            // shown.
+            // shown; it is copied, as an image read from a stream needs the stream while it lives.
             using (var ms = new MemoryStream())
             {
                 sbmp.Save(ms, ImageFormat.Png);//将图像以指定的格式保存到缓存内存中
-                img = Image.FromStream(ms);
+                using var png = Image.FromStream(ms);
+                img = new Bitmap(png);
             }
 
+            var old = Image;
             Image = img;
+            old?.Dispose();
         }
 
         protected override void Dispose(bool disposing)

@@ -39,7 +39,7 @@ namespace Obderel.WELRATIA.Controls
         /// </summary>
         private void URefresh_Load(object sender, EventArgs e)
         {
-            icon.Svg = Resource.Refresh;
+            icon.Svg = isLoading ? Resource.Stop : Resource.Refresh;
             icon.Click += Icon_Click;
             icon.MouseEnter += UPicControl_OnMouseEnter;
             icon.MouseLeave += UPicControl_OnMouseLeave;

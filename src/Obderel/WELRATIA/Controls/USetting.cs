@@ -52,7 +52,7 @@ namespace Obderel.WELRATIA.Controls
         {
             // ShowDialog blocks until the dialog closes; TopMost keeps it above other top-most
             // windows.
-            Setting frm = new Setting { TopMost = true };
+            using Setting frm = new Setting { TopMost = true };
             frm.ShowDialog();
             // Raised only after the dialog has closed, always with false.
             PopVisableChange?.Invoke(sender, false);

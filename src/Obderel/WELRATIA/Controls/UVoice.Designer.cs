@@ -68,10 +68,9 @@ namespace Obderel.WELRATIA.Controls
 
         void Icon_ValueChanged(object sender, int e)
         {
-            var mmds = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active).ToList();
-            if (mmds.Any())
+            if (enumerator.HasDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia))
             {
-                var device = mmds.FirstOrDefault();
+                using var device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
                 if (device != null)
                 {
                     device.AudioEndpointVolume.MasterVolumeLevelScalar = e / 100f;
@@ -82,21 +81,21 @@ namespace Obderel.WELRATIA.Controls
         void UVoice_Disposed(object sender, EventArgs e)
         {
             enumerator.UnregisterEndpointNotificationCallback(client);
+            enumerator.Dispose();
         }
 
         void SetVolumIcon(bool isHover = false)
         {
-            var mmds = enumerator.EnumerateAudioEndPoints(DataFlow.Render, DeviceState.Active).ToList();
-            if (mmds.Any())
+            if (enumerator.HasDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia))
             {
-                var device = mmds.FirstOrDefault();
+                using var device = enumerator.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
                 if (device != null)
                 {
                     int volum = (int)(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100);
                     if (icon != null)
                     {
                         icon.Value = volum;
-                        if (volum == 0)
+                        if (volum == 0 || device.AudioEndpointVolume.Mute)
                         {
                             icon.Svg = isHover ? Resource.Volume_D_H : Resource.Volume_D;
                             return;
@@ -126,6 +125,7 @@ namespace Obderel.WELRATIA.Controls
         }
         private void Client_DeviceStateChanged(object sender, NotificationClientImplementation.DeviceStateChangedArgs e)
         {
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetVolumIcon();
@@ -134,6 +134,7 @@ namespace Obderel.WELRATIA.Controls
 
         private void Client_DeviceRemoved(object sender, string e)
         {
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetVolumIcon();
@@ -142,6 +143,7 @@ namespace Obderel.WELRATIA.Controls
 
         private void Client_PropertyValueChanged(object sender, NotificationClientImplementation.PropertyValueChangedArgs e)
         {
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetVolumIcon();
@@ -150,6 +152,7 @@ namespace Obderel.WELRATIA.Controls
 
         private void Client_DeviceAdded(object sender, string e)
         {
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetVolumIcon();
@@ -158,6 +161,7 @@ namespace Obderel.WELRATIA.Controls
 
         private void Client_DefaultDeviceChanged(object sender, NotificationClientImplementation.DefaultDeviceChangeArgs e)
         {
+            if (!IsHandleCreated) { return; }
             Invoke(() =>
             {
                 SetVolumIcon();
