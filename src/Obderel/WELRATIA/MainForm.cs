@@ -16,7 +16,7 @@ namespace Obderel.WELRATIA
         /// </summary>
         private HookProc KeyBoardProcedure;
         static int hHook = 0;
-        public const int WH_KEYBOARD = 13;
+        public const int WH_KEYBOARD_LL = 13;
         public delegate int HookProc(int nCode, int wParam, IntPtr lParam);
 
         private System.ComponentModel.IContainer components;
@@ -431,7 +431,7 @@ namespace Obderel.WELRATIA
             {
                 KeyBoardProcedure = new HookProc(KeyBoardHookProc);
                 // The module handle comes from the current process's main module name.
-                hHook = Win32API.SetWindowsHookEx(WH_KEYBOARD, KeyBoardProcedure, Win32API.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
+                hHook = Win32API.SetWindowsHookEx(WH_KEYBOARD_LL, KeyBoardProcedure, Win32API.GetModuleHandle(Process.GetCurrentProcess().MainModule.ModuleName), 0);
                 // A failed install leaves hHook at 0, so a later HookStart can retry.
                 if (hHook == 0)
                 {
@@ -473,43 +473,43 @@ namespace Obderel.WELRATIA
             {
                 KeyBoardHookStruct myKeyBoard = (KeyBoardHookStruct)Marshal.PtrToStructure(lParam, typeof(KeyBoardHookStruct));
                 //左windows 键
-                if (myKeyBoard.vkCode == 0x5B)
+                if (myKeyBoard.vkCode == (int)Keys.LWin)
                 {
                     return 1;
                 }
                 //右windows 键
-                if (myKeyBoard.vkCode == 0x5C)
+                if (myKeyBoard.vkCode == (int)Keys.RWin)
                 {
                     return 1;
                 }
                 // Ctrl+Esc
-                if (myKeyBoard.vkCode == 0x1B && Control.ModifierKeys == (Keys.Control))
+                if (myKeyBoard.vkCode == (int)Keys.Escape && Control.ModifierKeys == Keys.Control)
                 {
                     return 1;
                 }
                 // Alt+Esc
-                if (myKeyBoard.vkCode == 0x1B && Control.ModifierKeys == (Keys.Alt))
+                if (myKeyBoard.vkCode == (int)Keys.Escape && Control.ModifierKeys == Keys.Alt)
                 {
                     return 1;
                 }
                 // Alt+F4
-                if (myKeyBoard.vkCode == 0x73 && Control.ModifierKeys == (Keys.Alt))
+                if (myKeyBoard.vkCode == (int)Keys.F4 && Control.ModifierKeys == Keys.Alt)
                 {
                     return 1;
                 }
                 // Alt+Tab
-                if (myKeyBoard.vkCode == 0x09 && Control.ModifierKeys == (Keys.Alt))
+                if (myKeyBoard.vkCode == (int)Keys.Tab && Control.ModifierKeys == Keys.Alt)
                 {
                     return 1;
                 }
 
                 // Ctrl+Alt+Del
-                if (myKeyBoard.vkCode == 0x2E && Control.ModifierKeys == (Keys.Control | Keys.Alt))
+                if (myKeyBoard.vkCode == (int)Keys.Delete && Control.ModifierKeys == (Keys.Control | Keys.Alt))
                 {
                     return 1;
                 }
                 // Ctrl+Alt+Esc
-                if (myKeyBoard.vkCode == 0x1B && Control.ModifierKeys == (Keys.Control | Keys.Alt))
+                if (myKeyBoard.vkCode == (int)Keys.Escape && Control.ModifierKeys == (Keys.Control | Keys.Alt))
                 {
                     return 1;
                 }

@@ -22,8 +22,8 @@ namespace Obderel.WELRATIA.Handlers
             isKeyboardShortcut = false;
 
             // These key codes skip the WinForms pre-processing below and return false.
-            if(windowsKeyCode == 9 || windowsKeyCode == 37 || windowsKeyCode == 38
-                || windowsKeyCode == 40 || windowsKeyCode == 39)
+            if(windowsKeyCode == (int)Keys.Tab || windowsKeyCode == (int)Keys.Left || windowsKeyCode == (int)Keys.Up
+                || windowsKeyCode == (int)Keys.Down || windowsKeyCode == (int)Keys.Right)
             {
                 return false;
             }
@@ -88,7 +88,7 @@ namespace Obderel.WELRATIA.Handlers
             bool returnValue = false;
             // Escape acts only while Panel1 is collapsed, which the display handler sets for full
             // screen; it shows the panel again and asks the page to leave full screen.
-            if(windowsKeyCode == 27)
+            if(windowsKeyCode == (int)Keys.Escape)
             {
                 //获取组件容器窗体
                 CefSharp.WinForms.ChromiumWebBrowser browserControl = (CefSharp.WinForms.ChromiumWebBrowser)chromiumWebBrowser;
