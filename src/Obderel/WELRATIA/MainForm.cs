@@ -68,22 +68,22 @@ namespace Obderel.WELRATIA
             LableTime.ForeColor = Color.White;
             uRefresh1.RefreshClick += URefresh1_RefreshClick;
             this.Shown += MainForm_Shown;
-            this.uExit1.SureClose += MainForm_FormClosing;
+            this.uExit1.SureClose += UExit1_SureClose;
             tableLayoutPanel1.BackColor = System.Drawing.ColorTranslator.FromHtml("#207CFF");
             this.ResizeBegin += (s, e) => { this.SuspendLayout(); };
             this.ResizeEnd += (s, e) => { this.ResumeLayout(true); };
             // All four toolbar popups share this handler, so closing any of them returns keyboard
             // focus to the page.
-            this.uMicrophone1.PopVisableChange += UMicrophone1_PopVisableChange;
-            this.uVoice2.PopVisableChange += UMicrophone1_PopVisableChange;
-            this.uSetting1.PopVisableChange += UMicrophone1_PopVisableChange;
-            this.uExit1.PopVisableChange += UMicrophone1_PopVisableChange;
+            this.uMicrophone1.PopVisableChange += Popup_PopVisableChange;
+            this.uVoice2.PopVisableChange += Popup_PopVisableChange;
+            this.uSetting1.PopVisableChange += Popup_PopVisableChange;
+            this.uExit1.PopVisableChange += Popup_PopVisableChange;
         }
 
         /// <summary>
-        /// 录音弹框关闭事件
+        /// 弹框关闭事件
         /// </summary>
-        private void UMicrophone1_PopVisableChange(object? sender, bool e)
+        private void Popup_PopVisableChange(object? sender, bool e)
         {
             var tabControl = GetCurrentTabControl();
             if (tabControl == null) { return; }
@@ -101,7 +101,7 @@ namespace Obderel.WELRATIA
         private void Application_ApplicationExit(object sender, EventArgs e)
         {
         }
-        private void MainForm_FormClosing(object? sender, EventArgs e)
+        private void UExit1_SureClose(object? sender, EventArgs e)
         {
             // Undoes what the constructor and BrowserFormLoad set up outside developer mode,
             // before the application exits.
@@ -453,7 +453,7 @@ namespace Obderel.WELRATIA
                 hHook = 0;
             }
 
-            // Throws when unhooking fails. In MainForm_FormClosing this leaves the exit calls
+            // Throws when unhooking fails. In UExit1_SureClose this leaves the exit calls
             // unreached.
             if (ret == false)
             {

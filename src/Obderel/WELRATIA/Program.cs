@@ -25,7 +25,7 @@ internal static class Program
     private static extern bool SetProcessDPIAware();
 
     [DllImport("ntdll.dll")]
-    public static extern int ZwResumeProcess(IntPtr ProcessId);
+    public static extern int ZwResumeProcess(IntPtr ProcessHandle);
 
     public static MainForm MainForm { get; set; }
 

@@ -16,6 +16,6 @@ namespace Obderel.WELRATIA
         [DllImport("user32.dll")]
         public static extern int CallNextHookEx(int idHook, int nCode, int wParam, nint lParam);
         [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
-        public static extern nint GetModuleHandle(string lpLibFileNmae);
+        public static extern nint GetModuleHandle(string lpModuleName);
     }
 }

@@ -86,22 +86,22 @@ namespace Obderel.WELRATIA.Controls
                 return;
 
             Image img;
-            string temp = sdoc.ToString();
-            if (string.IsNullOrEmpty(temp))
+            string xml = sdoc.ToString();
+            if (string.IsNullOrEmpty(xml))
                 return;
 
             // <svg ... viewBox="0 0 34 34" ...
             var key1 = "viewBox=";
             var key2 = "\" ";
-            var n1 = temp.IndexOf(key1);
+            var n1 = xml.IndexOf(key1);
             // The view box is taken from the document's text. It starts after viewBox= and ends at
             // the first quote followed by a space. For viewBox="0 0 34 34" the quotes are
             // stripped, leaving "0 0 34 34", which splits into four numbers.
             if (n1 > 0)
             {
                 n1 += key1.Length;
-                var n2 = temp.IndexOf(key2, n1);
-                var viewBox = temp[n1..n2];
+                var n2 = xml.IndexOf(key2, n1);
+                var viewBox = xml[n1..n2];
                 viewBox = viewBox.Replace("\"", string.Empty).Replace("'", string.Empty);
 
                 if (!string.IsNullOrEmpty(viewBox))

@@ -36,10 +36,10 @@ namespace Obderel.WELRATIA.Controls
         {
             icon.Svg = Resource.Setting1;
             icon.MouseEnter += UPicControl_OnMouseEnter;
-            icon.MouseLeave += UPicControl_OnMouseLeave1;
+            icon.MouseLeave += UPicControl_OnMouseLeave;
             icon.Click += USetting_Click;
         }
-        private void UPicControl_OnMouseLeave1(object sender, EventArgs e)
+        private void UPicControl_OnMouseLeave(object sender, EventArgs e)
         {
             icon.Svg = Resource.Setting1;
         }

@@ -12,7 +12,7 @@ namespace Obderel.WELRATIA.Tasks
     public static class Safe
     {
         [DllImport("ntdll.dll")]
-        private static extern int ZwSuspendProcess(IntPtr ProcessId);
+        private static extern int ZwSuspendProcess(IntPtr ProcessHandle);
 
         private static CancellationTokenSource cancellation;
 
