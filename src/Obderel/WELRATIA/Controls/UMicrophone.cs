@@ -23,11 +23,9 @@ namespace Obderel.WELRATIA.Controls
         private UPopUpOperation icon;
 
         public event EventHandler<bool> PopVisableChange;
-        readonly MMDeviceEnumerator enumerator =
-            new();
+        readonly MMDeviceEnumerator enumerator = new();
 
-        readonly NotificationClientImplementation client =
-            new();
+        readonly NotificationClientImplementation client = new();
 
         public UMicrophone()
         {

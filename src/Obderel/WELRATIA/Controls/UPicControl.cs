@@ -73,8 +73,7 @@ namespace Obderel.WELRATIA.Controls
                 return null;
 
             //根据数据流创建svg文档
-            SvgDocument sdoc = SvgDocument.Open<SvgDocument>(stream);
-            return sdoc;
+            return SvgDocument.Open<SvgDocument>(stream);
         }
         /// <summary>
         /// 转换SvgDocument到图片

@@ -1,4 +1,5 @@
 using CefSharp;
+using CefSharp.WinForms;
 using System;
 using System.Windows.Forms;
 using Obderel.WELRATIA.FormUtils;
@@ -85,13 +86,12 @@ namespace Obderel.WELRATIA.Handlers
 
         public bool OnKeyEvent(IWebBrowser chromiumWebBrowser, IBrowser browser, KeyType type, int windowsKeyCode, int nativeKeyCode, CefEventFlags modifiers, bool isSystemKey)
         {
-            bool returnValue = false;
             // Escape acts only while Panel1 is collapsed, which the display handler sets for full
             // screen; it shows the panel again and asks the page to leave full screen.
             if(windowsKeyCode == (int)Keys.Escape)
             {
                 //获取组件容器窗体
-                CefSharp.WinForms.ChromiumWebBrowser browserControl = (CefSharp.WinForms.ChromiumWebBrowser)chromiumWebBrowser;
+                var browserControl = (ChromiumWebBrowser)chromiumWebBrowser;
                 browserControl.InvokeOnUiThreadIfRequired(() => 
                 {
                     var form = browserControl.FindForm();
@@ -105,7 +105,7 @@ namespace Obderel.WELRATIA.Handlers
                 });
             }
 
-            return returnValue;
+            return false;
         }
     }
 }

@@ -4,14 +4,14 @@ using Obderel.Utils;
 
 namespace Obderel.WELRATIA.Handlers
 {
-    public class UResourceRequestHandler : CefSharp.Handler.ResourceRequestHandler
+    public class UResourceRequestHandler : ResourceRequestHandler
     {
         protected override bool OnResourceResponse(
-            CefSharp.IWebBrowser chromiumWebBrowser,
-            CefSharp.IBrowser browser,
-            CefSharp.IFrame frame,
-            CefSharp.IRequest request,
-            CefSharp.IResponse response)
+            IWebBrowser chromiumWebBrowser,
+            IBrowser browser,
+            IFrame frame,
+            IRequest request,
+            IResponse response)
         {
             // A response counts as failed when CEF reports a nonzero error code or the HTTP status
             // is 400 or more; the base result is returned either way.

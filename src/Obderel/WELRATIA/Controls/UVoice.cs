@@ -36,7 +36,7 @@ namespace Obderel.WELRATIA.Controls
             //更新+处理hover 图标
             SetVolumIcon();
             icon.ValueChanged += Icon_ValueChanged;
-            icon.PopVisableChange += Icon_PopVisableChange; ;
+            icon.PopVisableChange += Icon_PopVisableChange;
             icon.MouseClick += UPicControl_OnMouseClick;
             icon.MouseEnter += UPicControl_OnMouseEnter;
             icon.MouseLeave += UPicControl_OnMouseLeave;
@@ -168,8 +168,6 @@ namespace Obderel.WELRATIA.Controls
             });
         }
 
-        #region 组件设计器生成的代码
-
         /// <summary> 
         /// 必需的设计器变量。
         /// </summary>
@@ -224,8 +222,6 @@ namespace Obderel.WELRATIA.Controls
             this.ResumeLayout(false);
 
         }
-
-        #endregion
 
         #endregion
     }
